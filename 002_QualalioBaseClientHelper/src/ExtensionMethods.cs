@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using Microsoft.Win32;
 
 namespace Qualalio.BaseClient.Helper
 {
@@ -29,6 +30,12 @@ namespace Qualalio.BaseClient.Helper
 
             string[] array = (from n in source.Cast<object>() where n != null select n.ToString()).ToArray();
             return string.Join(separator, array);
+        }
+
+        public static RegistryKey GetOrCreateSubKey(this RegistryKey registryKey, string parentKeyLocation, string key, bool writable)
+        {
+            string keyLocation = parentKeyLocation + @"\" + key;
+            return registryKey.OpenSubKey(keyLocation, writable) ?? registryKey.CreateSubKey(keyLocation);
         }
     }
 }

@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+static class Helpers
+{
+    public static string TempDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>Runs a command to its end and returns what it printed.</summary>
+    public static string Run(string file, string args)
+    {
+        using (var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true }))
+        {
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+    }
+
+    public static void WaitUntil(Func<bool> done, int seconds = 30)
+    {
+        for (var end = DateTime.Now.AddSeconds(seconds); !done(); Thread.Sleep(100))
+            Assert.True(DateTime.Now < end, "timed out");
+    }
+
+    public static bool Running(int pid)
+    {
+        try { return !Process.GetProcessById(pid).HasExited; }
+        catch (ArgumentException) { return false; }
+    }
+
+    /// <summary>Puts a file in place for one test and puts back what was there before.</summary>
+    public sealed class Swap : IDisposable
+    {
+        private readonly string m_path;
+        private readonly string m_saved;
+
+        public Swap(string path, string content)
+        {
+            m_path = path.Replace('\\', '/');
+            m_saved = m_path + ".saved";
+            if (File.Exists(m_path)) File.Move(m_path, m_saved);
+            File.WriteAllText(m_path, content);
+        }
+
+        public void Dispose()
+        {
+            File.Delete(m_path);
+            if (File.Exists(m_saved)) File.Move(m_saved, m_path);
+        }
+    }
+}
