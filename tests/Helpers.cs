@@ -1,7 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
 using System.Threading;
+using System.Threading.Tasks;
+using Qualalio.BaseClient.Helper;
 using Xunit;
 
 static class Helpers
@@ -34,6 +37,20 @@ static class Helpers
     {
         try { return !Process.GetProcessById(pid).HasExited; }
         catch (ArgumentException) { return false; }
+    }
+
+    /// <summary>Listens on the agent pipe, as the agent does, for one line.</summary>
+    public static Task<string> ReceiveOnAgentPipe()
+    {
+        var pipe = new NamedPipeServerStream(Env.GetAgentPipe(), PipeDirection.In);
+        return Task.Run(() =>
+        {
+            using (pipe)
+            {
+                pipe.WaitForConnection();
+                return new StreamReader(pipe).ReadLine();
+            }
+        });
     }
 
     /// <summary>Puts a file in place for one test and puts back what was there before.</summary>
