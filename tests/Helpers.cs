@@ -39,6 +39,13 @@ static class Helpers
         catch (ArgumentException) { return false; }
     }
 
+    /// <summary>The log of the given process, or of this one.</summary>
+    public static string LogText(string processName = null)
+    {
+        string log = Env.GetWorkPath() + @"\" + (processName ?? Process.GetCurrentProcess().ProcessName) + ".log";
+        return File.Exists(log) ? File.ReadAllText(log) : "";
+    }
+
     /// <summary>Listens on the agent pipe, as the agent does, for one line.</summary>
     public static Task<string> ReceiveOnAgentPipe()
     {

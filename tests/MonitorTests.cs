@@ -7,8 +7,6 @@ using static Helpers;
 
 public class MonitorTests
 {
-    private static readonly string Log = Env.GetWorkPath() + @"\mono-service.log";
-
     [Fact]
     public void ServiceStartsTheEngineStartsItAgainAfterItExitsAndStopsIt()
     {
@@ -16,7 +14,7 @@ public class MonitorTests
         File.Copy(typeof(LitMonitor).Assembly.Location, dir + "/litmon.exe");
         File.WriteAllText(dir + "/litmon.exe.config", "<configuration><appSettings>" +
             "<add key='CheckProcessSeconds' value='1'/><add key='PauseStartMs' value='soon'/></appSettings></configuration>");
-        string logBefore = File.Exists(Log) ? File.ReadAllText(Log) : "";
+        string logBefore = LogText("mono-service");
         string engine = Env.GetProgramPath() + @"\litengine.exe";
         using (new Swap(engine, "#!/bin/sh\necho $$ $@ >> " + started + "\nexec sleep 60\n"))
         {
@@ -35,7 +33,7 @@ public class MonitorTests
             WaitUntil(() => !File.Exists(dir + "/lock"));
             Assert.False(Running(second));
         }
-        string log = File.ReadAllText(Log).Substring(logBefore.Length);
+        string log = LogText("mono-service").Substring(logBefore.Length);
         Assert.Contains("GetConfigInt('PauseStartMs', 1000) - integer conversion failed ('soon'); default value used.", log);
         Assert.Contains("GetConfigInt('PauseEndMs', 1000) - key not found; default value used.", log);
         Assert.DoesNotContain("CheckProcessSeconds", log);
