@@ -16,15 +16,11 @@ static class Helpers
         return dir;
     }
 
-    /// <summary>Runs a command to its end and returns what it printed.</summary>
-    public static string Run(string file, string args)
+    /// <summary>Runs a command to its end.</summary>
+    public static void Run(string file, string args)
     {
-        using (var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true }))
-        {
-            string output = p.StandardOutput.ReadToEnd();
+        using (Process p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false }))
             p.WaitForExit();
-            return output;
-        }
     }
 
     public static void WaitUntil(Func<bool> done, int seconds = 30)
