@@ -4,13 +4,12 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
+using System.Text;
 using Qualalio.BaseClient.Helper;
 using Xunit;
 
 public class UpdateTests
 {
-    // MD5 of the text "new"
-    private const string NewMd5 = "22af645d1859cb5ca6da0c484f1f37ea";
     private static readonly string Current = Env.GetProgramPath() + @"\Webcam.exe.config";
     private static readonly string Candidate = Env.GetUpdatePath() + @"\Webcam.exe.config";
 
@@ -18,8 +17,7 @@ public class UpdateTests
     public void MatchingMd5ReplacesTheProgramFileAndRemovesTheUpdateFiles()
     {
         File.WriteAllText(Current, "old");
-        File.WriteAllText(Candidate, "new");
-        File.WriteAllText(Candidate + ".md5", NewMd5);
+        PutCandidate("Webcam.exe.config", Encoding.UTF8.GetBytes("new"));
 
         Assert.True(Updater.Update("Webcam.exe.config"));
         Assert.Equal("new", File.ReadAllText(Current));
