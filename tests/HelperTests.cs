@@ -34,7 +34,7 @@ public class HelperTests
     [Fact]
     public void LogOfAFileCopiesEachLine()
     {
-        string file = TempDir() + "/lines.txt";
+        string file = TempDir("log") + "/lines.txt";
         File.WriteAllText(file, "first line\nsecond line\n");
         string before = LogText();
         Logger.Log("file", file);
@@ -46,7 +46,7 @@ public class HelperTests
     [Fact]
     public void ChecksumsAreLowerCaseHex()
     {
-        string file = TempDir() + "/abc.txt";
+        string file = TempDir("checksum") + "/abc.txt";
         File.WriteAllText(file, "abc");
         Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Checksum.ComputeFileMd5Sum(file));
         Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Checksum.ComputeStringMd5Sum("abc"));

@@ -9,9 +9,11 @@ using Xunit;
 
 static class Helpers
 {
-    public static string TempDir()
+    /// <summary>An empty folder of the given name, made afresh on each use so that runs don't pile up files.</summary>
+    public static string TempDir(string name)
     {
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        string dir = Path.Combine(Path.GetTempPath(), "lit-tests", name);
+        if (Directory.Exists(dir)) Directory.Delete(dir, true);
         Directory.CreateDirectory(dir);
         return dir;
     }

@@ -10,7 +10,7 @@ public class MonitorTests
     [Fact]
     public void ServiceStartsTheEngineStartsItAgainAfterItExitsAndStopsIt()
     {
-        string dir = TempDir(), started = dir + "/started";
+        string dir = TempDir("monitor"), started = dir + "/started";
         File.Copy(typeof(LitMonitor).Assembly.Location, dir + "/litmon.exe");
         File.WriteAllText(dir + "/litmon.exe.config", "<configuration><appSettings>" +
             "<add key='CheckProcessSeconds' value='1'/><add key='PauseStartMs' value='soon'/></appSettings></configuration>");

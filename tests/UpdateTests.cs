@@ -47,7 +47,7 @@ public class UpdateTests
 
     private static byte[] AssemblyOfVersion(string version)
     {
-        string dir = Helpers.TempDir();
+        string dir = Helpers.TempDir("assembly-" + version);
         var name = new AssemblyName("Webcam") { Version = new Version(version) };
         AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, dir);
         builder.DefineDynamicModule("Webcam.exe", "Webcam.exe");
