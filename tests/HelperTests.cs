@@ -41,6 +41,7 @@ public class HelperTests
         string log = LogText().Substring(before.Length);
         Assert.Contains(": first line", log);
         Assert.Contains(": second line", log);
+        File.WriteAllText(file, "the log let go of it");
     }
 
     [Fact]

@@ -116,25 +116,29 @@ namespace Qualalio.BaseClient.Helper
             string istallComponent;
             string Version;
             // OpenSubKey returns null when the key is missing, and the next line then throws.
-            RegistryKey installedNetKey = Registry.LocalMachine.OpenSubKey(regPath);
-            String[] componentNames = installedNetKey.GetSubKeyNames();
-            foreach (string name in componentNames)
+            using (RegistryKey installedNetKey = Registry.LocalMachine.OpenSubKey(regPath))
             {
-                RegistryKey subKey = installedNetKey.OpenSubKey(name);
-                // GetValue(null) reads the key's default value, which holds the component's
-                // display name.
-                istallComponent = (string)subKey.GetValue(null);
-                if (istallComponent == null || istallComponent.IndexOf(".NET Framework") < 0)
-                    continue;
-                Version = (string)subKey.GetValue("Version");
-                if (!string.IsNullOrEmpty(Version))
+                String[] componentNames = installedNetKey.GetSubKeyNames();
+                foreach (string name in componentNames)
                 {
-                    // Active Setup stores versions comma separated, so "4,0,30319,0" becomes
-                    // "4.0.30319.0".
-                    Version = Version.Replace(",", ".");
-                    // Each found version is followed by ", ", so the result keeps a trailing
-                    // separator, and it is empty when no version is found.
-                    versions += Version + ", ";
+                    using (RegistryKey subKey = installedNetKey.OpenSubKey(name))
+                    {
+                        // GetValue(null) reads the key's default value, which holds the component's
+                        // display name.
+                        istallComponent = (string)subKey.GetValue(null);
+                        if (istallComponent == null || istallComponent.IndexOf(".NET Framework") < 0)
+                            continue;
+                        Version = (string)subKey.GetValue("Version");
+                        if (!string.IsNullOrEmpty(Version))
+                        {
+                            // Active Setup stores versions comma separated, so "4,0,30319,0" becomes
+                            // "4.0.30319.0".
+                            Version = Version.Replace(",", ".");
+                            // Each found version is followed by ", ", so the result keeps a trailing
+                            // separator, and it is empty when no version is found.
+                            versions += Version + ", ";
+                        }
+                    }
                 }
             }
             return versions;
@@ -148,22 +152,27 @@ namespace Qualalio.BaseClient.Helper
         public static string GetInstalledDotNetVersions()
         {
             string versions = "";
-            RegistryKey key; // registry holders
-            key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
-            if (key != null)
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP")) // registry holders
             {
-                
-                String[] prefixedKeyNames = key.GetSubKeyNames();
-                foreach (string subKeyName in prefixedKeyNames)
+                if (key != null)
                 {
-                    
-                    // .net 4.5 has two registry settings Client, which only includes limited assemblies , and Full which provides the full .net framework. Note that 4.5 also has version 2, 3 and 3.5 as child keys, so no need to go through those, 
-                    // if client its 4.5.not_full_installed or if Full it's 4.5.installed
-                    versions += GetVersion(key.OpenSubKey(subKeyName), subKeyName);
-                    // Each subkey is also checked through its Client and Full children, so one
-                    // framework can add up to three entries.
-                    versions += GetVersion(key.OpenSubKey(subKeyName).OpenSubKey("Client"), subKeyName);
-                    versions += GetVersion(key.OpenSubKey(subKeyName).OpenSubKey("Full"), subKeyName);
+                
+                    String[] prefixedKeyNames = key.GetSubKeyNames();
+                    foreach (string subKeyName in prefixedKeyNames)
+                    {
+                        using (RegistryKey versionKey = key.OpenSubKey(subKeyName))
+                        using (RegistryKey clientKey = versionKey.OpenSubKey("Client"))
+                        using (RegistryKey fullKey = versionKey.OpenSubKey("Full"))
+                        {
+                            // .net 4.5 has two registry settings Client, which only includes limited assemblies , and Full which provides the full .net framework. Note that 4.5 also has version 2, 3 and 3.5 as child keys, so no need to go through those, 
+                            // if client its 4.5.not_full_installed or if Full it's 4.5.installed
+                            versions += GetVersion(versionKey, subKeyName);
+                            // Each subkey is also checked through its Client and Full children, so one
+                            // framework can add up to three entries.
+                            versions += GetVersion(clientKey, subKeyName);
+                            versions += GetVersion(fullKey, subKeyName);
+                        }
+                    }
                 }
             }
             return versions;

@@ -16,7 +16,7 @@ namespace Qualalio.BaseClient.Helper {
           var currentUserKey = Registry.CurrentUser;
 
           const string domainsKeyLocation = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Internet Settings\ZoneMap\Domains";
-          currentUserKey.GetOrCreateSubKey(domainsKeyLocation, domain, false);
+          currentUserKey.GetOrCreateSubKey(domainsKeyLocation, domain, false).Close();
 
           foreach (KeyValuePair<string, string> subdomain in subdomains) {
             CreateSubdomainKeyAndValue(currentUserKey, domainsKeyLocation, domain, subdomain, 2);
@@ -28,10 +28,11 @@ namespace Qualalio.BaseClient.Helper {
       }
 
       private static void CreateSubdomainKeyAndValue(RegistryKey currentUserKey, string domainsKeyLocation, string domain, KeyValuePair<string, string> subdomain, int zone) {
-        var key = currentUserKey.GetOrCreateSubKey(string.Format(@"{0}\{1}", domainsKeyLocation, domain), subdomain.Key, true);
+        using (var key = currentUserKey.GetOrCreateSubKey(string.Format(@"{0}\{1}", domainsKeyLocation, domain), subdomain.Key, true)) {
 
-        object value = key.GetValue(subdomain.Value);
-        if (value == null || !(Convert.ToInt32(value) == zone)) key.SetValue(subdomain.Value, zone, RegistryValueKind.DWord);
+          object value = key.GetValue(subdomain.Value);
+          if (value == null || !(Convert.ToInt32(value) == zone)) key.SetValue(subdomain.Value, zone, RegistryValueKind.DWord);
+        }
       }
     }
 }

@@ -44,11 +44,13 @@ namespace Qualalio.BaseClient.Helper
             if (type == "file")
             {
 
-                StreamReader file = new StreamReader(msg);
-                string line;
-                while ((line = file.ReadLine()) != null)
+                using (StreamReader file = new StreamReader(msg))
                 {
-                    Log(line);
+                    string line;
+                    while ((line = file.ReadLine()) != null)
+                    {
+                        Log(line);
+                    }
                 }
 
             }

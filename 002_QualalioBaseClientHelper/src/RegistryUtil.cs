@@ -120,12 +120,14 @@ namespace Qualalio.BaseClient.Helper
             try
             {
                 RegistryKey rk = m_baseRegistryKey;
-                RegistryKey sk1 = rk.OpenSubKey(subKey);
-                if (sk1 != null)
+                using (RegistryKey sk1 = rk.OpenSubKey(subKey))
                 {
-                    Object value = sk1.GetValue(keyName);
-                    if (value != null)
-                        result = value.ToString();
+                    if (sk1 != null)
+                    {
+                        Object value = sk1.GetValue(keyName);
+                        if (value != null)
+                            result = value.ToString();
+                    }
                 }
             }
             catch (Exception e)
@@ -165,11 +167,13 @@ namespace Qualalio.BaseClient.Helper
             try
             {
                 RegistryKey rk = m_baseRegistryKey;
-                RegistryKey sk1 = rk.CreateSubKey(subKey);
-                Object currentKeyValue = sk1.GetValue(keyName, null);
-                if (currentKeyValue != keyValue)
+                using (RegistryKey sk1 = rk.CreateSubKey(subKey))
                 {
-                    sk1.SetValue(keyName, keyValue);
+                    Object currentKeyValue = sk1.GetValue(keyName, null);
+                    if (currentKeyValue != keyValue)
+                    {
+                        sk1.SetValue(keyName, keyValue);
+                    }
                 }
             }
             catch (Exception e)
@@ -186,11 +190,13 @@ namespace Qualalio.BaseClient.Helper
             try
             {
                 RegistryKey rk = m_baseRegistryKey;
-                RegistryKey sk1 = rk.CreateSubKey(m_subKey);
-                if (sk1 == null)
-                    return true;
-                else
-                    sk1.DeleteValue(keyName);
+                using (RegistryKey sk1 = rk.CreateSubKey(m_subKey))
+                {
+                    if (sk1 == null)
+                        return true;
+                    else
+                        sk1.DeleteValue(keyName);
+                }
 
                 return true;
             }
@@ -225,7 +231,10 @@ namespace Qualalio.BaseClient.Helper
                 RegistryKey rk = m_baseRegistryKey;
                 RegistryKey sk1 = rk.OpenSubKey(subKey);
                 if (sk1 != null)
+                {
+                    sk1.Close();
                     rk.DeleteSubKeyTree(subKey);
+                }
 
                 return true;
             }
@@ -243,11 +252,13 @@ namespace Qualalio.BaseClient.Helper
             try
             {
                 RegistryKey rk = m_baseRegistryKey;
-                RegistryKey sk1 = rk.OpenSubKey(m_subKey);
-                if (sk1 != null)
-                    return sk1.SubKeyCount;
-                else
-                    return 0;
+                using (RegistryKey sk1 = rk.OpenSubKey(m_subKey))
+                {
+                    if (sk1 != null)
+                        return sk1.SubKeyCount;
+                    else
+                        return 0;
+                }
             }
 
             catch (Exception e)
@@ -263,11 +274,13 @@ namespace Qualalio.BaseClient.Helper
             try
             {
                 RegistryKey rk = m_baseRegistryKey;
-                RegistryKey sk1 = rk.OpenSubKey(m_subKey);
-                if (sk1 != null)
-                    return sk1.ValueCount;
-                else
-                    return 0;
+                using (RegistryKey sk1 = rk.OpenSubKey(m_subKey))
+                {
+                    if (sk1 != null)
+                        return sk1.ValueCount;
+                    else
+                        return 0;
+                }
             }
 
             catch (Exception e)
