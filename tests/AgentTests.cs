@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Qualalio.BaseClient.Helper;
 using Xunit;
@@ -30,5 +32,11 @@ public class AgentTests
         Assert.True(Running(pid));
         Run("kill", pid.ToString());
         Assert.False(ProcessUtilities.processIsRunning("no-such-process"));
+    }
+
+    [Fact]
+    public void StartupInfoHasTheWin32Layout()
+    {
+        Assert.Equal(IntPtr.Size == 8 ? 104 : 68, Marshal.SizeOf(typeof(ProcessUtilities.STARTUPINFO)));
     }
 }

@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.Reflection;
 using System.ServiceProcess;
 using BELBEVIO.Simple;
 using Xunit;
@@ -7,7 +5,7 @@ using Xunit;
 public class InstallerTests
 {
     [Fact]
-    public void InstallsAnAutomaticLocalSystemServiceNamedAfterTheRunningProcess()
+    public void InstallsAnAutomaticLocalSystemServiceNamedAfterLitmonWhateverProcessInstallsIt()
     {
         var installers = new SimpleServiceInstaller().Installers;
         var process = (ServiceProcessInstaller)installers[0];
@@ -15,9 +13,9 @@ public class InstallerTests
 
         Assert.Equal(ServiceAccount.LocalSystem, process.Account);
         Assert.Equal(ServiceStartMode.Automatic, service.StartType);
-        Assert.Equal(Process.GetCurrentProcess().ProcessName, service.ServiceName);
+        Assert.Equal("litmon", service.ServiceName);
         Assert.Equal(service.ServiceName, service.DisplayName);
-        Assert.Equal(Assembly.GetEntryAssembly().Location, service.Description);
+        Assert.Equal(typeof(SimpleService).Assembly.Location, service.Description);
         Assert.Equal(service.ServiceName, new SimpleService().ServiceName);
     }
 }

@@ -13,11 +13,12 @@ namespace BELBEVIO.Simple
     public class SimpleServiceInstaller : Installer
     {
         /// <summary>
-        /// Both values are read once, when the class is first used, from whatever process and entry
-        /// assembly are running at that moment.
+        /// Both values come from the assembly that holds this installer, so the install utility,
+        /// which loads it into its own process, registers the service under this program's name
+        /// and path.
         /// </summary>
-        private static string m_serviceName = Process.GetCurrentProcess().ProcessName;
-        private static string m_servicePath = Assembly.GetEntryAssembly().Location;
+        private static string m_serviceName = System.IO.Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().Location);
+        private static string m_servicePath = Assembly.GetExecutingAssembly().Location;
         private ServiceInstaller m_serviceInstaller;
         private ServiceProcessInstaller m_processInstaller;
 

@@ -24,6 +24,7 @@ namespace Qualalio.BaseClient.Helper
         private const Int32 TOKEN_QUERY = 8;
         private const Int32 TOKEN_ADJUST_PRIVILEGES = 32;
         private const Int32 SE_PRIVILEGE_ENABLED = 2;
+        private const Int32 ERROR_NOT_ALL_ASSIGNED = 1300;
 
         /// <summary>
         /// Both codes are treated below as "no user logged on", which leads to a plain start rather
@@ -84,6 +85,7 @@ namespace Qualalio.BaseClient.Helper
             public Int32 dwX;
             public Int32 dwY;
             public Int32 dwXSize;
+            public Int32 dwYSize;
             public Int32 dwXCountChars;
             public Int32 dwYCountChars;
             public Int32 dwFillAttribute;
@@ -155,6 +157,8 @@ namespace Qualalio.BaseClient.Helper
         public extern static Boolean LookupPrivilegeValue(string lpSystemName, string lpName, out LUID lpLuid);
         [DllImport("userenv.dll", SetLastError = true)]
         public static extern bool CreateEnvironmentBlock(out IntPtr out_ptrEnvironmentBlock, IntPtr in_ptrTokenHandle, Boolean in_bInheritProcessEnvironment);
+        [DllImport("userenv.dll", SetLastError = true)]
+        public static extern bool DestroyEnvironmentBlock(IntPtr in_ptrEnvironmentBlock);
         [DllImport("kernel32.dll", SetLastError = true)]
         public extern static Boolean CloseHandle(IntPtr handle);
         [DllImport("wtsapi32.dll", SetLastError = true)]
@@ -174,6 +178,8 @@ namespace Qualalio.BaseClient.Helper
         public static extern void WTSFreeMemory(IntPtr memory);
         [DllImport("userenv.dll", SetLastError = true)]
         public static extern Boolean LoadUserProfile(IntPtr hToken, ref PROFILEINFO lpProfileInfo);
+        [DllImport("userenv.dll", SetLastError = true)]
+        public static extern Boolean UnloadUserProfile(IntPtr hToken, IntPtr hProfile);
 
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         public static extern Boolean CreateProcessAsUser(
@@ -191,7 +197,8 @@ namespace Qualalio.BaseClient.Helper
         #region AdjustProcessTokenPrivileges
         /// <summary>
         /// Enables one named privilege on the given process's token. Returns false as soon as any
-        /// step fails; the Win32 error is left for Marshal.GetLastWin32Error.
+        /// step fails, or when the token does not hold the privilege; the Win32 error is left for
+        /// Marshal.GetLastWin32Error.
         /// </summary>
         public static bool AdjustProcessTokenPrivileges(IntPtr in_ptrProcessHandle, string in_strTokenToEnable)
         {
@@ -201,22 +208,31 @@ namespace Qualalio.BaseClient.Helper
 
             if (ProcessUtilities.OpenProcessToken(in_ptrProcessHandle, (UInt32)(TOKEN_QUERY | TOKEN_ADJUST_PRIVILEGES), out l_ptrProcessToken) == false)
                 return false;
-            // Look up the specified privilege
+            try
+            {
+                // Look up the specified privilege
 
-            ProcessUtilities.LUID l_oLUID;
-            if (ProcessUtilities.LookupPrivilegeValue(String.Empty, in_strTokenToEnable, out l_oLUID) == false)
-                return false;
-            // Specify the new privilege
-            ProcessUtilities.TOKEN_PRIVILEGES l_oTokenPrivileges;
-            // The count of 1 matches the single LUID held inline in TOKEN_PRIVILEGES.
-            l_oTokenPrivileges.m_nPrivilegeCount = 1;
-            l_oTokenPrivileges.m_oLUID = l_oLUID;
-            l_oTokenPrivileges.m_nAttributes = SE_PRIVILEGE_ENABLED;
+                ProcessUtilities.LUID l_oLUID;
+                if (ProcessUtilities.LookupPrivilegeValue(String.Empty, in_strTokenToEnable, out l_oLUID) == false)
+                    return false;
+                // Specify the new privilege
+                ProcessUtilities.TOKEN_PRIVILEGES l_oTokenPrivileges;
+                // The count of 1 matches the single LUID held inline in TOKEN_PRIVILEGES.
+                l_oTokenPrivileges.m_nPrivilegeCount = 1;
+                l_oTokenPrivileges.m_oLUID = l_oLUID;
+                l_oTokenPrivileges.m_nAttributes = SE_PRIVILEGE_ENABLED;
 
-            // Adjust the token
-            if (ProcessUtilities.AdjustTokenPrivileges(l_ptrProcessToken, false, ref l_oTokenPrivileges, 0, IntPtr.Zero, IntPtr.Zero) == false)
-                return false;
-            return true;
+                // Adjust the token; it succeeds with ERROR_NOT_ALL_ASSIGNED when the token lacks the
+                // privilege.
+                if (ProcessUtilities.AdjustTokenPrivileges(l_ptrProcessToken, false, ref l_oTokenPrivileges, 0, IntPtr.Zero, IntPtr.Zero) == false
+                    || Marshal.GetLastWin32Error() == ERROR_NOT_ALL_ASSIGNED)
+                    return false;
+                return true;
+            }
+            finally
+            {
+                ProcessUtilities.CloseHandle(l_ptrProcessToken);
+            }
         }
         #endregion AdjustProcessTokenPrivileges
 
@@ -258,6 +274,7 @@ namespace Qualalio.BaseClient.Helper
             STARTUPINFO l_oStartupInfo = new STARTUPINFO();
             PROFILEINFO l_oProfileInfo = new PROFILEINFO();
             IntPtr l_ptrUserToken = new IntPtr(0);
+            IntPtr l_ptrEnvironment = IntPtr.Zero;
             // The MaxValue start value matches the failure value of WTSGetActiveConsoleSessionId.
             uint l_nActiveUserSessionId = UInt32.MaxValue;
             string l_strUserName = "";
@@ -335,7 +352,6 @@ namespace Qualalio.BaseClient.Helper
                 // The block built here is Unicode, which is why CreateProcessAsUser is given
                 // CREATE_UNICODE_ENVIRONMENT. Passing false builds it from the user's settings
                 // only, without the service's variables.
-                IntPtr l_ptrEnvironment = IntPtr.Zero;
                 if (ProcessUtilities.CreateEnvironmentBlock(out l_ptrEnvironment, l_ptrUserToken, false) == false)
                 {
                     throw new Exception("ProcessUtilities->" +
@@ -365,8 +381,10 @@ namespace Qualalio.BaseClient.Helper
                 Logger.Log("l_oProfileInfo: " + l_oProfileInfo.ToString());
 
                 //if it get's this far it needs to be spawned as the user
+                // The command line starts with the quoted target, as the started program expects
+                // its own name before its arguments.
                 if (ProcessUtilities.CreateProcessAsUser(l_ptrUserToken, in_strTarget,
-                    string.Empty, ref l_oSecurityAttributes, ref l_oSecurityAttributes,
+                    "\"" + in_strTarget + "\" " + in_strArguments, ref l_oSecurityAttributes, ref l_oSecurityAttributes,
                     false, CreationFlags.CREATE_UNICODE_ENVIRONMENT, l_ptrEnvironment,
                     null, ref l_oStartupInfo, ref l_oProcessInformation) == false)
                 {
@@ -400,6 +418,14 @@ namespace Qualalio.BaseClient.Helper
                 {
                     ProcessUtilities.CloseHandle(l_oProcessInformation.hThread);
                 }
+                // The profile, the environment block and the user token are this service's own;
+                // the started process keeps its copies.
+                if (l_oProfileInfo.hProfile != IntPtr.Zero)
+                    ProcessUtilities.UnloadUserProfile(l_ptrUserToken, l_oProfileInfo.hProfile);
+                if (l_ptrEnvironment != IntPtr.Zero)
+                    ProcessUtilities.DestroyEnvironmentBlock(l_ptrEnvironment);
+                if (l_ptrUserToken != IntPtr.Zero)
+                    ProcessUtilities.CloseHandle(l_ptrUserToken);
             }
             Logger.Log("/ ");
             return l_nPID;

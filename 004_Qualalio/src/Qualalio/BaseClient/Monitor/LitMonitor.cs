@@ -187,7 +187,7 @@ namespace Qualalio.BaseClient.Monitor
                     SimpleService.WriteLog(String.Format("Starting process: {0} with {1}",
                         m_processes.ProcessHandle.StartInfo.FileName, m_processes.ProcessHandle.StartInfo.Arguments));
                     // A failed start is logged rather than thrown, so the wait and the loop below
-                    // still run.
+                    // still run, and the loop starts the engine again.
                     m_processes.ProcessHandle.Start();
                 }
                 catch (Exception ex)
@@ -213,8 +213,13 @@ namespace Qualalio.BaseClient.Monitor
                         try
                         {
                             // Each restart reapplies pending updates while the engine is not
-                            // running, so files the engine holds open can be replaced.
-                            if (m_processes.ProcessHandle.HasExited)
+                            // running, so files the engine holds open can be replaced. After a
+                            // failed start no process is associated and HasExited throws: the
+                            // engine is not running, so it counts as exited.
+                            bool exited;
+                            try { exited = m_processes.ProcessHandle.HasExited; }
+                            catch (InvalidOperationException) { exited = true; }
+                            if (exited)
                             {
                                 try
                                 {
