@@ -16,7 +16,7 @@ namespace Qualalio.BaseClient.Monitor
     /// </summary>
     class LitMonitor : ISimpleServiceWorker
     {
-        private struct Process2
+        private struct MonitoredProcess
         {
             public Process ProcessHandle; // There's only one process in this service, so no need for a collection
             public bool RestartOnFail;
@@ -26,7 +26,7 @@ namespace Qualalio.BaseClient.Monitor
         /// Floor in milliseconds for both the start and end pauses; configured values below 100 are
         /// raised to 100.
         /// </summary>
-        private const int MIN_PAUSE_END = 100;
+        private const int MIN_PAUSE_MS = 100;
         /// <summary>
         /// CheckProcessSeconds is in seconds, e.g. 60 gives 60000 ms between checks. Zero or less
         /// skips the monitoring loop, so Run returns right after the first start. The product wraps
@@ -35,7 +35,7 @@ namespace Qualalio.BaseClient.Monitor
         private readonly int m_nCheckProcessMs = GetConfigInt("CheckProcessSeconds", 60) * 1000;
         private readonly int m_nPauseStartMs = GetConfigInt("PauseStartMs", 1000);
         private readonly int m_nPauseEndMs = GetConfigInt("PauseEndMs", 1000);
-        private Process2 m_processes;
+        private MonitoredProcess m_process;
         private bool m_running = false;
 
         #region Configuration data
@@ -141,9 +141,9 @@ namespace Qualalio.BaseClient.Monitor
             if (m_running) throw new System.ApplicationException("Init() called while running."); // Only here for safety, should never happen
             // Starts from a fresh state. RestartOnFail true enables the restart check in Run's
             // loop.
-            m_processes = new Process2();
-            m_processes.ProcessHandle = null;
-            m_processes.RestartOnFail = true;
+            m_process = new MonitoredProcess();
+            m_process.ProcessHandle = null;
+            m_process.RestartOnFail = true;
 
             // The engine runs from the program folder with "Start " followed by the service
             // arguments.
@@ -156,7 +156,7 @@ namespace Qualalio.BaseClient.Monitor
                 WindowStyle = ProcessWindowStyle.Hidden
             };
             // This only builds the Process object; nothing runs until Run calls Start.
-            m_processes.ProcessHandle = new Process() { StartInfo = startInfo };
+            m_process.ProcessHandle = new Process() { StartInfo = startInfo };
 
             Logger.Log("Init: " + startInfo.ToString());
         }
@@ -185,21 +185,21 @@ namespace Qualalio.BaseClient.Monitor
                 try
                 {
                     SimpleService.WriteLog(String.Format("Starting process: {0} with {1}",
-                        m_processes.ProcessHandle.StartInfo.FileName, m_processes.ProcessHandle.StartInfo.Arguments));
+                        m_process.ProcessHandle.StartInfo.FileName, m_process.ProcessHandle.StartInfo.Arguments));
                     // A failed start is logged rather than thrown, so the wait and the loop below
                     // still run, and the loop starts the engine again.
-                    m_processes.ProcessHandle.Start();
+                    m_process.ProcessHandle.Start();
                 }
                 catch (Exception ex)
                 {
                     SimpleService.WriteLog(ex);
-                    m_processes.ProcessHandle.Close();
+                    m_process.ProcessHandle.Close();
                 }
             }
             finally
             {
                 // Wait for the process to start
-                Thread.Sleep(m_nPauseStartMs < MIN_PAUSE_END ? MIN_PAUSE_END : m_nPauseStartMs);
+                Thread.Sleep(m_nPauseStartMs < MIN_PAUSE_MS ? MIN_PAUSE_MS : m_nPauseStartMs);
             }
 
             try
@@ -208,7 +208,7 @@ namespace Qualalio.BaseClient.Monitor
                 while (m_nCheckProcessMs > 0)
                 {
                     // Check for processes that have exited
-                    if (m_processes.RestartOnFail && m_processes.ProcessHandle != null)
+                    if (m_process.RestartOnFail && m_process.ProcessHandle != null)
                     {
                         try
                         {
@@ -217,7 +217,7 @@ namespace Qualalio.BaseClient.Monitor
                             // failed start no process is associated and HasExited throws: the
                             // engine is not running, so it counts as exited.
                             bool exited;
-                            try { exited = m_processes.ProcessHandle.HasExited; }
+                            try { exited = m_process.ProcessHandle.HasExited; }
                             catch (InvalidOperationException) { exited = true; }
                             if (exited)
                             {
@@ -231,10 +231,10 @@ namespace Qualalio.BaseClient.Monitor
                                     Logger.Log(ex.ToString());
                                 }
 
-                                SimpleService.WriteLog(String.Format("Restarting process: {0}", m_processes.ProcessHandle.StartInfo.FileName));
+                                SimpleService.WriteLog(String.Format("Restarting process: {0}", m_process.ProcessHandle.StartInfo.FileName));
                                 // The same StartInfo is reused, so the restarted engine gets the
                                 // original arguments.
-                                m_processes.ProcessHandle.Start();
+                                m_process.ProcessHandle.Start();
                             }
                         }
                         catch (Exception ex)
@@ -242,7 +242,7 @@ namespace Qualalio.BaseClient.Monitor
                             // Failures are logged and swallowed so that one bad check does not end
                             // monitoring.
                             SimpleService.WriteLog(ex);
-                            m_processes.ProcessHandle.Close();
+                            m_process.ProcessHandle.Close();
                         }
                     }
 
@@ -266,17 +266,17 @@ namespace Qualalio.BaseClient.Monitor
             // Kill the process
             try
             {
-                if (m_processes.ProcessHandle != null && !m_processes.ProcessHandle.HasExited)
+                if (m_process.ProcessHandle != null && !m_process.ProcessHandle.HasExited)
                 {
-                    SimpleService.WriteLog(String.Format("Stopping process: {0}", m_processes.ProcessHandle.StartInfo.FileName));
+                    SimpleService.WriteLog(String.Format("Stopping process: {0}", m_process.ProcessHandle.StartInfo.FileName));
                     // The engine is first asked to close through its main window and given at
                     // least 100 ms (PauseEndMs); it is killed only if it is still running after
                     // that.
-                    m_processes.ProcessHandle.CloseMainWindow();
-                    System.Threading.Thread.Sleep(m_nPauseEndMs < MIN_PAUSE_END ? MIN_PAUSE_END : m_nPauseEndMs);
-                    if (!m_processes.ProcessHandle.HasExited)
-                        m_processes.ProcessHandle.Kill();
-                    m_processes.ProcessHandle.Close();
+                    m_process.ProcessHandle.CloseMainWindow();
+                    System.Threading.Thread.Sleep(m_nPauseEndMs < MIN_PAUSE_MS ? MIN_PAUSE_MS : m_nPauseEndMs);
+                    if (!m_process.ProcessHandle.HasExited)
+                        m_process.ProcessHandle.Kill();
+                    m_process.ProcessHandle.Close();
                 }
             }
             catch (Exception ex)
