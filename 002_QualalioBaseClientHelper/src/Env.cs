@@ -113,7 +113,7 @@ namespace Qualalio.BaseClient.Helper
         {
             string versions = "";
             string regPath = @"SOFTWARE\Microsoft\Active Setup\Installed Components";
-            string istallComponent;
+            string installComponent;
             string Version;
             // OpenSubKey returns null when the key is missing, and the next line then throws.
             using (RegistryKey installedNetKey = Registry.LocalMachine.OpenSubKey(regPath))
@@ -125,8 +125,8 @@ namespace Qualalio.BaseClient.Helper
                     {
                         // GetValue(null) reads the key's default value, which holds the component's
                         // display name.
-                        istallComponent = (string)subKey.GetValue(null);
-                        if (istallComponent == null || istallComponent.IndexOf(".NET Framework") < 0)
+                        installComponent = (string)subKey.GetValue(null);
+                        if (installComponent == null || installComponent.IndexOf(".NET Framework") < 0)
                             continue;
                         Version = (string)subKey.GetValue("Version");
                         if (!string.IsNullOrEmpty(Version))
@@ -182,7 +182,7 @@ namespace Qualalio.BaseClient.Helper
         /// </summary>
         private static string GetVersion(RegistryKey parentKey, string subVersionName)
         {          
-                        string subVersionCount = null;
+                        string version = null;
             if (parentKey != null)
             {
                 // Convert.ToString turns both a DWORD 1 and a string "1" into "1", so either
@@ -190,24 +190,24 @@ namespace Qualalio.BaseClient.Helper
                 string Install = Convert.ToString(parentKey.GetValue("Install"));
                 if (Install == "1")
                 {
-                    subVersionCount = Convert.ToString(parentKey.GetValue("Version"));
-                    if (string.IsNullOrEmpty(subVersionCount))
+                    version = Convert.ToString(parentKey.GetValue("Version"));
+                    if (string.IsNullOrEmpty(version))
                     {
                         // With no Version value, the key name is used without its leading "v", so
                         // "v3.5" gives "3.5".
-                        if (subVersionName.StartsWith("v")) subVersionCount = subVersionName.Substring(1);
-                        else subVersionCount = subVersionName;
+                        if (subVersionName.StartsWith("v")) version = subVersionName.Substring(1);
+                        else version = subVersionName;
                     }
                 }
             }
-            if (!string.IsNullOrEmpty(subVersionCount))
+            if (!string.IsNullOrEmpty(version))
             {
-                subVersionCount += ", ";
+                version += ", ";
                 
             }
             // This is null when the key is missing or not installed; appending null to a string
             // adds nothing.
-            return subVersionCount;
+            return version;
         }
 
         /// <summary>
