@@ -204,9 +204,8 @@ namespace Qualalio.BaseClient.Helper
         {
             // Open the token to be adjusted
             IntPtr l_ptrProcessToken = IntPtr.Zero;
-            IntPtr l_ptrOriginalPriviledges = IntPtr.Zero;
 
-            if (ProcessUtilities.OpenProcessToken(in_ptrProcessHandle, (UInt32)(TOKEN_QUERY | TOKEN_ADJUST_PRIVILEGES), out l_ptrProcessToken) == false)
+            if (ProcessUtilities.OpenProcessToken(in_ptrProcessHandle, TOKEN_QUERY | TOKEN_ADJUST_PRIVILEGES, out l_ptrProcessToken) == false)
                 return false;
             try
             {
@@ -273,7 +272,7 @@ namespace Qualalio.BaseClient.Helper
             SECURITY_ATTRIBUTES l_oSecurityAttributes = new SECURITY_ATTRIBUTES();
             STARTUPINFO l_oStartupInfo = new STARTUPINFO();
             PROFILEINFO l_oProfileInfo = new PROFILEINFO();
-            IntPtr l_ptrUserToken = new IntPtr(0);
+            IntPtr l_ptrUserToken = IntPtr.Zero;
             IntPtr l_ptrEnvironment = IntPtr.Zero;
             // The MaxValue start value matches the failure value of WTSGetActiveConsoleSessionId.
             uint l_nActiveUserSessionId = UInt32.MaxValue;
