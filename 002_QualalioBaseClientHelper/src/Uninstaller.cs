@@ -12,7 +12,7 @@ namespace Qualalio.BaseClient.Helper
             Logger.Log("\\" );
             try
             {
-                int sec = 10000;
+                int sleepMs = 10000;
 
                 Comm.StopAgent();
                 ProcessStartInfo psi = new ProcessStartInfo();
@@ -29,7 +29,7 @@ namespace Qualalio.BaseClient.Helper
                 int i = 0;
                 while (i < 10)
                 {
-                    System.Threading.Thread.Sleep(sec);
+                    System.Threading.Thread.Sleep(sleepMs);
                     File.Delete("C:\\ProgramData\\lit\\settings.xml");
                     Directory.Delete(Env.GetUpdatePath(),true);
                     Directory.Delete(Env.GetWorkPath(), true);
