@@ -1,7 +1,7 @@
 using System.Configuration.Install;
 using System.ServiceProcess;
 using System.ComponentModel;
-using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 
 namespace BELBEVIO.Simple
@@ -17,7 +17,7 @@ namespace BELBEVIO.Simple
         /// which loads it into its own process, registers the service under this program's name
         /// and path.
         /// </summary>
-        private static string m_serviceName = System.IO.Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().Location);
+        private static string m_serviceName = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().Location);
         private static string m_servicePath = Assembly.GetExecutingAssembly().Location;
         private ServiceInstaller m_serviceInstaller;
         private ServiceProcessInstaller m_processInstaller;
