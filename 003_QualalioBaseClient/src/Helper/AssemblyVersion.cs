@@ -38,7 +38,7 @@ namespace Qualalio.BaseClient.Helper
                 Logger.Log("CurrentVersion=" + AssemblyCurrentVersion + ", CandidateVersion=" + AssemblyCandidateVersion);
 				bool result = AssemblyCurrentVersion < AssemblyCandidateVersion;
 				Logger.Log("Returns " + result);
-                return (AssemblyCurrentVersion < AssemblyCandidateVersion);
+                return result;
             }
             catch (Exception e)
             {
