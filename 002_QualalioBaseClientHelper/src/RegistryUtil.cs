@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using Qualalio.BaseClient.Helper;
 using System.Reflection;
 
 namespace Qualalio.BaseClient.Helper
